@@ -152,16 +152,16 @@ public class Card : MonoBehaviour
                 switch (sideInteraction)
                 {
                     case CardType.Blue:
-                        leftInteractionIcon.sprite = blueBottomIcon;
+                        leftInteractionIcon.sprite = blueSideIcon;
                         break;
                     case CardType.Yellow:
-                        leftInteractionIcon.sprite = yellowBottomIcon;
+                        leftInteractionIcon.sprite = yellowSideIcon;
                         break;
                     case CardType.Green:
-                        leftInteractionIcon.sprite = greenBottomIcon;
+                        leftInteractionIcon.sprite = greenSideIcon;
                         break;
                     case CardType.Black:
-                        leftInteractionIcon.sprite = blackBottomIcon;
+                        leftInteractionIcon.sprite = blackSideIcon;
                         break;                        
                 }
                 rightInteractionIcon.gameObject.SetActive(false);
@@ -172,16 +172,16 @@ public class Card : MonoBehaviour
                 switch (sideInteraction)
                 {
                     case CardType.Blue:
-                        rightInteractionIcon.sprite = blueBottomIcon;
+                        rightInteractionIcon.sprite = blueSideIcon;
                         break;
                     case CardType.Yellow:
-                        rightInteractionIcon.sprite = yellowBottomIcon;
+                        rightInteractionIcon.sprite = yellowSideIcon;
                         break;
                     case CardType.Green:
-                        rightInteractionIcon.sprite = greenBottomIcon;
+                        rightInteractionIcon.sprite = greenSideIcon;
                         break;
                     case CardType.Black:
-                        rightInteractionIcon.sprite = blackBottomIcon;
+                        rightInteractionIcon.sprite = blackSideIcon;
                         break;
                 }
                 leftInteractionIcon.gameObject.SetActive(false);
