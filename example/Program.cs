@@ -66,12 +66,13 @@ public static class Scenes
         Set(manager, "puffSmoke", Make("PuffSmoke", null, 0, -2).AddComponent<ParticleSystem>());
 
         GameObject endGame = Make("EndGame");
-        Set(manager, "endGameMessage", endGame);
-        Set(manager, "winGameMessage", Make("Win", endGame.transform));
-        Set(manager, "loseGameMessage", Make("Lose", endGame.transform));
-        Set(manager, "lowLevelGameMessage", Make("LowLevel", endGame.transform));
-        foreach (string message in new[] { "endGameMessage", "winGameMessage", "loseGameMessage", "lowLevelGameMessage" })
-            ((GameObject)Get(manager, message)).SetActive(false);
+        GameObject[] messages = { endGame, Make("Win", endGame.transform), Make("Lose", endGame.transform), Make("LowLevel", endGame.transform) };
+        string[] fields = { "endGameMessage", "winGameMessage", "loseGameMessage", "lowLevelGameMessage" };
+        for (int i = 0; i < messages.Length; i++)
+        {
+            Set(manager, fields[i], messages[i]);
+            messages[i].SetActive(false);
+        }
 
         Set(manager, "refuseClientButton", Make("Refuse").AddComponent<Button>());
         Set(manager, "doorsAnimator", Make("Doors").AddComponent<Animator>());
@@ -138,21 +139,11 @@ public static class Scenes
         return new Sprite { name = name };
     }
 
-    private static object Get(object target, string field)
-    {
-        return Field(target, field).GetValue(target);
-    }
-
     /// <summary>
     /// Sets a serialized field by its name, as a scene file does.
     /// </summary>
     private static void Set(object target, string field, object value)
     {
-        Field(target, field).SetValue(target, value);
-    }
-
-    private static FieldInfo Field(object target, string field)
-    {
-        return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
     }
 }
