@@ -110,11 +110,13 @@ public class Card : MonoBehaviour
 
         SetSpecialInteraction();
 
-        // The listener removes itself after the first click so a card can be picked only once.
+        // The listener removes itself once the deck has taken the card, so a card can be picked
+        // only once.
         button.onClick.AddListener(() =>
         {
             onCardSelected?.Invoke(this);
-            button.onClick.RemoveAllListeners();
+            if (onCardSelected == null)
+                button.onClick.RemoveAllListeners();
         });
     }
 

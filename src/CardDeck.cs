@@ -71,14 +71,14 @@ public class CardDeck : MonoBehaviour
 
     #region Private Methods
     /// <summary>
-    /// A locked click is ignored but the card's own listener is already gone, so that card can no
-    /// longer be picked.
+    /// A locked click is ignored and the card stays to be picked later.
     /// </summary>
     private void SelectCard(Card c)
     {
         if (locked)
             return;
 
+        c.onCardSelected -= SelectCard;
         onCardSelected?.Invoke(c);
         usedCards++;
         UpdateCounterText();

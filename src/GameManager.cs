@@ -29,6 +29,7 @@ public class GameManager : MonoBehaviour
     [SerializeField] private ParticleSystem puffSmoke;
 
     private float cardMoveSpeed = 50;
+    private int cardsMoving;
 
     [SerializeField] private GameObject endGameMessage;
     [SerializeField] private GameObject winGameMessage;
@@ -75,6 +76,7 @@ public class GameManager : MonoBehaviour
         // Refusing counts as a pass so the next customer comes in.
         lastResult = true;
         LockAllDecks();
+        refuseClientButton.interactable = false;
         firstClient.RefuseClient();        
     }
 
@@ -90,6 +92,7 @@ public class GameManager : MonoBehaviour
                 firstClient.Setup(orderPosition, clientStartPosition);
                 firstClient.StartOrder();
                 UnlockAllDecks();
+                refuseClientButton.interactable = true;
             }
             else
             {
@@ -116,6 +119,7 @@ public class GameManager : MonoBehaviour
             {
                 // The slot is taken at once while the card still animates, so quick clicks cannot
                 // claim the same slot.
+                cardsMoving++;
                 StartCoroutine(MoveCardToSlot(card, slot.Position));
                 slot.AllocateCard(card);
                 break;
@@ -166,7 +170,7 @@ public class GameManager : MonoBehaviour
 
     /// <summary>
     /// Moves down, then right, snapping at each stage; assumes the deck is above and left of the
-    /// slot. Completion is checked only once the card lands.
+    /// slot. Completion is checked only once the last moving card lands.
     /// </summary>
     private IEnumerator MoveCardToSlot(Card card, Vector2 position)
     {
@@ -190,7 +194,11 @@ public class GameManager : MonoBehaviour
 
         card.transform.position = new Vector3(position.x, card.transform.position.y);
 
-        CheckCompletion();
+        cardsMoving--;
+        if(cardsMoving == 0)
+        {
+            CheckCompletion();
+        }
     }
 
     /// <summary>
@@ -226,7 +234,6 @@ public class GameManager : MonoBehaviour
         puffSmoke.Play();
 
         DebugClear();
-        refuseClientButton.interactable = true;
     }
 
     public void DebugClear()
@@ -235,8 +242,6 @@ public class GameManager : MonoBehaviour
         {            
             slot.Clear();
         }
-
-        UnlockAllDecks();
     }
 
     /// <summary>

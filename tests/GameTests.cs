@@ -137,6 +137,11 @@ public class GameTests
         Assert.NotNull(Find<CardSlot>("Slot3").card);
         Assert.True(Locked("Deck1") && Locked("Deck2") && Locked("Deck3"));
         Assert.Contains("Bubbliness: b 4", Lines);
+
+        // A click on a locked deck leaves its top card to be picked later.
+        Click("Deck1");
+        Click("Deck1");
+        Assert.Contains("Deck1/Counter: x8", Lines);
     }
 
     [Fact]
@@ -153,6 +158,26 @@ public class GameTests
         Assert.Equal(2, Lines.Count(l => l == "Client: plays WALK"));
         Assert.Equal("Client/Order: shown", Lines.Last(l => l.Length > 0));
         Assert.DoesNotContain(Lines, l => l.StartsWith("EndGame"));
+    }
+
+    [Fact]
+    public void QuickPicksServeOnceAndTheNextCustomerIsAwaited()
+    {
+        StartRound(CardType.Green, CardType.Blue, CardType.Yellow, CardType.Green);
+        Player.Click("Deck1");
+        Player.Click("Deck2");
+        Player.Click("Deck3");
+        while (!Find<CardSlot>("Slot1").IsAvailable)
+            Player.Frame();
+
+        Player.Click("Deck1");
+        Player.Click("Refuse");
+        Player.RunUntilIdle();
+
+        Assert.Equal(1, Lines.Count(l => l == "Client: plays HAPPY"));
+        Assert.Equal(2, Lines.Count(l => l == "Client: plays WALK"));
+        Assert.DoesNotContain("Client: plays WALKOUT", Lines);
+        Assert.True(Find<CardSlot>("Slot1").IsAvailable);
     }
 
     [Theory]

@@ -104,7 +104,10 @@ namespace UnityEngine
                 Output.WriteLine(line);
         }
 
-        private static void Frame()
+        /// <summary>
+        /// Runs one frame: a pending scene load, new Starts, Updates, then due coroutines.
+        /// </summary>
+        public static void Frame()
         {
             if (pendingScene != null)
                 Load();
