@@ -49,7 +49,7 @@ public class BubblinessCalculator : MonoBehaviour
     {
         CalculateSideInteractions(cards);
         CalculateBottomInteractions(cards);
-        CalculateOderScore(cards, currentClient);
+        CalculateOrderScore(cards, currentClient);
         int bubbliness = CalculateTotalScore(cards);
         ClearAllCardsExtraScore(cards);
         return bubbliness;
@@ -138,7 +138,7 @@ public class BubblinessCalculator : MonoBehaviour
     /// A card matching both orders gains twice; OrderType2 of None never matches because no card is
     /// set up as None.
     /// </summary>
-    private void CalculateOderScore(List<Card> cards, Client client)
+    private void CalculateOrderScore(List<Card> cards, Client client)
     {
         foreach (Card card in cards)
         {
