@@ -142,7 +142,7 @@ public static class Scenes
     /// <summary>
     /// Sets a serialized field by its name, as a scene file does.
     /// </summary>
-    private static void Set(object target, string field, object value)
+    public static void Set(object target, string field, object value)
     {
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
     }

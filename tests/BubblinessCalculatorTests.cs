@@ -12,22 +12,22 @@ public class BubblinessCalculatorTests
     {
         var go = new GameObject(type.ToString());
         Card card = go.AddComponent<Card>();
-        GameTests.Set(card, "cardValueText", go.AddComponent<TextMeshProUGUI>());
-        GameTests.Set(card, "cardType", type);
+        Scenes.Set(card, "cardValueText", go.AddComponent<TextMeshProUGUI>());
+        Scenes.Set(card, "cardType", type);
         card.ClearScore();
-        GameTests.Set(card, "hasSideInteraction", side != CardType.None);
-        GameTests.Set(card, "sideInteraction", side);
-        GameTests.Set(card, "sideInteractionSide", sideOf);
-        GameTests.Set(card, "hasBottomInteraction", bottom != CardType.None);
-        GameTests.Set(card, "bottomInteraction", bottom);
+        Scenes.Set(card, "hasSideInteraction", side != CardType.None);
+        Scenes.Set(card, "sideInteraction", side);
+        Scenes.Set(card, "sideInteractionSide", sideOf);
+        Scenes.Set(card, "hasBottomInteraction", bottom != CardType.None);
+        Scenes.Set(card, "bottomInteraction", bottom);
         return card;
     }
 
     private static int Score(CardType order1, CardType order2, params Card[] cards)
     {
         Client client = new GameObject("Client").AddComponent<Client>();
-        GameTests.Set(client, "orderType1", order1);
-        GameTests.Set(client, "orderType2", order2);
+        Scenes.Set(client, "orderType1", order1);
+        Scenes.Set(client, "orderType2", order2);
         return new GameObject("Calculator").AddComponent<BubblinessCalculator>().CalculateBubbliness(new List<Card>(cards), client);
     }
 

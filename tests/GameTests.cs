@@ -28,11 +28,6 @@ public class GameTests
         Player.RunUntilIdle();
     }
 
-    internal static void Set(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-    }
-
     private static object Get(object target, string field)
     {
         return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
@@ -61,16 +56,16 @@ public class GameTests
     {
         Player.Start("Game");
         Client client = Find<Client>("Client");
-        Set(client, "orderType1", order);
-        Set(client, "orderType2", CardType.None);
+        Scenes.Set(client, "orderType1", order);
+        Scenes.Set(client, "orderType2", CardType.None);
         for (int i = 0; i < tops.Length; i++)
         {
             Card card = Cards("Deck" + (i + 1)).Last();
-            Set(card, "cardType", tops[i]);
-            Set(card, "score", tops[i] == CardType.Black ? -3 : 1);
-            Set(card, "hasSideInteraction", false);
-            Set(card, "sideInteraction", CardType.None);
-            Set(card, "hasBottomInteraction", false);
+            Scenes.Set(card, "cardType", tops[i]);
+            Scenes.Set(card, "score", tops[i] == CardType.Black ? -3 : 1);
+            Scenes.Set(card, "hasSideInteraction", false);
+            Scenes.Set(card, "sideInteraction", CardType.None);
+            Scenes.Set(card, "hasBottomInteraction", false);
         }
     }
 
@@ -214,7 +209,7 @@ public class GameTests
     {
         StartRound(CardType.Blue, CardType.Blue, CardType.Yellow, CardType.Green);
         foreach (string deck in new[] { "Deck1", "Deck2", "Deck3" })
-            Set(Find<CardDeck>(deck), "usedCards", 9);
+            Scenes.Set(Find<CardDeck>(deck), "usedCards", 9);
 
         PickAll();
 
